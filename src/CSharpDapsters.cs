@@ -86,6 +86,16 @@ namespace CSharpDapsters
       return new DAPInterface().GetTempFilePath(p);
     }
 
+    public bool IsDownloadActive(uint DownloadID)
+    {
+      return new DAPInterface().IsDownloadActive(DownloadID);
+    }
+
+    public void UpdateDownloadWaitTime(uint DownloadID, int WaitTime)
+    {
+      new DAPInterface().UpdateDownloadWaitTime(DownloadID, WaitTime);
+    }
+
     public void TraceLog(string p)
     {
       new DAPInterface().TraceLog(p);
@@ -93,13 +103,6 @@ namespace CSharpDapsters
 
     #endregion
   }
-}
-
-public class DAPInterface
-{
-  public DAPInterface()
-  {
-  }  
 }
 
 namespace CSharpDapsters
@@ -140,11 +143,13 @@ namespace CSharpDapsters
     public DapstersManager()
     {
       InitializeComponent(); 
+      DapstersMap = new Dictionary<string, object>();
       InitDapstersMap = new Dictionary<string, string>();
       VersionsMap = new Dictionary<string, string>();
       DownloadIconsMap = new Dictionary<string, string>();
       DllNamesMap = new Dictionary<string, string>();
       bLoadedDapsters = false;  
+      AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(MyResolveEventHandler);
       StartWCFServer(false); 
 
       if (!Directory.Exists(GetIconsFolder()))
@@ -207,6 +212,7 @@ namespace CSharpDapsters
       {
         if (bLoadNow)
         {
+          InitDapstersMap[CSharpPath.ToLower()] = DapsterID;
           return LoadDapster(CSharpPath);
         }
       }                
