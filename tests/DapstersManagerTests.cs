@@ -18,11 +18,16 @@ public class DapstersManagerTests
   private static readonly string SamplePath = Path.Combine(DapstersFolder, "Sample.cs");
   private static StringWriter Output;
 
-  // Puts the test dapster into the Dapsters folder, with "sample.example" as the site it answers for.
+  // The test dapster's source, answering for Site instead of "sample.example".
+  private static string SampleSource(string Site)
+  {
+    return File.ReadAllText(Path.Combine(AddonFolder, "Data", "Sample.cs")).Replace("sample.example", Site);
+  }
+
   private static void InstallSample(string Site)
   {
     Directory.CreateDirectory(DapstersFolder);
-    File.WriteAllText(SamplePath, File.ReadAllText(Path.Combine(AddonFolder, "Data", "Sample.cs")).Replace("sample.example", Site));
+    File.WriteAllText(SamplePath, SampleSource(Site));
   }
 
   private static void CaptureConsole()
@@ -38,7 +43,7 @@ public class DapstersManagerTests
     {
       Thread.Sleep(50);
     }
-    Assert.True(Condition(), Output == null ? "" : Output.ToString());
+    Assert.True(Condition(), Output.ToString());
   }
 
   // Starts the add-on as the host does: registers the dapster, then loads all.
@@ -185,7 +190,7 @@ public class DapstersManagerTests
       + "<DapsterTools><Version>1.0.0.0</Version><Download>http://localhost:8002/Tools.zip</Download></DapsterTools></CSharpDapstersUpdate>";
     Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
     Files["/CSharpDapstersUpdate.xml"] = System.Text.Encoding.UTF8.GetBytes(List);
-    Files["/Sample.zip"] = Zip("Sample.cs", File.ReadAllText(Path.Combine(AddonFolder, "Data", "Sample.cs")).Replace("sample.example", "updated.example"));
+    Files["/Sample.zip"] = Zip("Sample.cs", SampleSource("updated.example"));
     Files["/Tools.zip"] = Zip("DapsterTools.dll", "tools");
     File.Delete(Path.Combine(AddonFolder, "DapsterTools_Update.dll"));
 
