@@ -257,7 +257,7 @@ namespace CSharpDapsters
       object[] parameter = new object[3]{new object(), null, null};
       parameter[0] = URL;
 
-      bool res = (bool)InvokeMember(loDapster, "IsRelevant", parameter);
+      bool res = (InvokeMember(loDapster, "IsRelevant", parameter) as bool?) ?? false;
       return res;
     }
 
@@ -274,7 +274,7 @@ namespace CSharpDapsters
         return false;
       }
 
-      bool res = (bool)InvokeMember(loDapster, "IsUseInVerify", null);
+      bool res = (InvokeMember(loDapster, "IsUseInVerify", null) as bool?) ?? false;
       return res;
     }
 
@@ -291,7 +291,7 @@ namespace CSharpDapsters
         return false;
       }
 
-      bool res = (bool)InvokeMember(loDapster, "IsUseInTrigger", null);
+      bool res = (InvokeMember(loDapster, "IsUseInTrigger", null) as bool?) ?? false;
       return res;
     }
 
@@ -308,7 +308,7 @@ namespace CSharpDapsters
         return false;
       }
 
-      bool res = (bool)InvokeMember(loDapster, "IsSkipLinksInSite", null);
+      bool res = (InvokeMember(loDapster, "IsSkipLinksInSite", null) as bool?) ?? false;
       return res;
     }
 
@@ -686,14 +686,11 @@ namespace CSharpDapsters
 
     private static double VersionToDouble(string Version)
     {
-      double res = Convert.ToDouble(Version.Replace(".", ""));
-      if (res >= 10000)
+      double res = 0;
+      string[] Parts = Version.Split('.');
+      for (int i = 0; i < 4; i++)
       {
-        res = res / 10000;
-      }
-      else
-      {
-        res = res / 1000;
+        res = res * 1000 + (i < Parts.Length ? Convert.ToDouble(Parts[i]) : 0);
       }
 
       return res;

@@ -102,6 +102,7 @@ public class DapstersManagerTests
     Assert.True(Manager.IsRelevant("1001", "http://sample.example/f/1"));
     Assert.False(Manager.IsRelevant("1001", "http://elsewhere.example/f/1"));
     Assert.False(Manager.IsRelevant("1O01", "http://sample.example/f/1"));
+    Assert.False(Manager.IsRelevant("1001", null));
   }
 
   [Fact]

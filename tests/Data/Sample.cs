@@ -1,4 +1,5 @@
 // A small dapster for the tests: its methods print what they were called with.
+// It has no IsUseInTrigger, and its IsRelevant throws on a null URL: both must answer false.
 using System;
 using System.Xml;
 
@@ -11,7 +12,6 @@ public class Sample
 
   public bool IsRelevant(string URL, object a, object b) { return URL.Contains("sample.example"); }
   public bool IsUseInVerify() { return true; }
-  public bool IsUseInTrigger() { return false; }
   public bool IsSkipLinksInSite() { return true; }
 
   public void RequestFileInformation(string URL, string RequestID, string Referrer, string CallerID, object x)
