@@ -178,7 +178,7 @@ namespace CSharpDapsters
         return true;
       }
 
-      return File.Exists(GetAddonFolder() + "Microsoft.mshtml.dll") ? true : false;      
+      return File.Exists(GetAddonFolder() + "Microsoft.mshtml.dll");      
     }
 
     public bool LoadDapsters()
@@ -257,8 +257,7 @@ namespace CSharpDapsters
       object[] parameter = new object[3]{new object(), null, null};
       parameter[0] = URL;
 
-      bool res = (InvokeMember(loDapster, "IsRelevant", parameter) as bool?) ?? false;
-      return res;
+      return (InvokeMember(loDapster, "IsRelevant", parameter) as bool?) ?? false;
     }
 
     public bool IsUseInVerify(string DapsterID)
@@ -274,8 +273,7 @@ namespace CSharpDapsters
         return false;
       }
 
-      bool res = (InvokeMember(loDapster, "IsUseInVerify", null) as bool?) ?? false;
-      return res;
+      return (InvokeMember(loDapster, "IsUseInVerify", null) as bool?) ?? false;
     }
 
     public bool IsUseInTrigger(string DapsterID)
@@ -291,8 +289,7 @@ namespace CSharpDapsters
         return false;
       }
 
-      bool res = (InvokeMember(loDapster, "IsUseInTrigger", null) as bool?) ?? false;
-      return res;
+      return (InvokeMember(loDapster, "IsUseInTrigger", null) as bool?) ?? false;
     }
 
     public bool IsSkipLinksInSite(string DapsterID)
@@ -308,8 +305,7 @@ namespace CSharpDapsters
         return false;
       }
 
-      bool res = (InvokeMember(loDapster, "IsSkipLinksInSite", null) as bool?) ?? false;
-      return res;
+      return (InvokeMember(loDapster, "IsSkipLinksInSite", null) as bool?) ?? false;
     }
 
     public bool RequestFileInformation(string DapsterID, string URL, string RequestID, string CallerID, string Ref)
@@ -485,9 +481,7 @@ namespace CSharpDapsters
     {      
       ThreadInvokeDapsterParam thinvokeparam = (ThreadInvokeDapsterParam)param;
 
-      string Result = null;
-      
-      Result = string.Empty;
+      string Result = string.Empty;
       LaunchExternalProcess(thinvokeparam.CSharpPath, thinvokeparam.FuncName, thinvokeparam.XmlParams, ref Result, true, thinvokeparam.bUseCompatibleView);      
     }
 
@@ -520,10 +514,10 @@ namespace CSharpDapsters
       {
         var tcpEP = "net.pipe://localhost/DAPInterfaceServer";
 
-        System.ServiceModel.Channels.Binding binding = new NetNamedPipeBinding(NetNamedPipeSecurityMode.None);
+        NetNamedPipeBinding binding = new NetNamedPipeBinding(NetNamedPipeSecurityMode.None);
         int MaxSize = 0x10000 * 0x10;
-        ((NetNamedPipeBinding) binding).MaxBufferSize = MaxSize;
-        ((NetNamedPipeBinding) binding).MaxReceivedMessageSize = MaxSize;
+        binding.MaxBufferSize = MaxSize;
+        binding.MaxReceivedMessageSize = MaxSize;
 
         XmlDictionaryReaderQuotas Quotas = new XmlDictionaryReaderQuotas();
         Quotas.MaxStringContentLength = MaxSize;
@@ -532,7 +526,7 @@ namespace CSharpDapsters
         Quotas.MaxDepth = MaxSize;
         Quotas.MaxNameTableCharCount = MaxSize;
 
-        ((NetNamedPipeBinding)binding).ReaderQuotas = Quotas;
+        binding.ReaderQuotas = Quotas;
 
         sHost.AddServiceEndpoint(typeof(IDAPInterface), binding, tcpEP);
 
@@ -635,8 +629,7 @@ namespace CSharpDapsters
 
       try
       {
-        object result = loObject.GetType().InvokeMember(MethodName, BindingFlags.InvokeMethod, null, loObject, parameters);
-        return result;
+        return loObject.GetType().InvokeMember(MethodName, BindingFlags.InvokeMethod, null, loObject, parameters);
       }
       catch (Exception)
       {        
