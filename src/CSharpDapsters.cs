@@ -512,7 +512,7 @@ namespace CSharpDapsters
       }
       try
       {
-        var tcpEP = "net.pipe://localhost/DAPInterfaceServer";
+        var pipeEP = "net.pipe://localhost/DAPInterfaceServer";
 
         NetNamedPipeBinding binding = new NetNamedPipeBinding(NetNamedPipeSecurityMode.None);
         int MaxSize = 0x10000 * 0x10;
@@ -528,7 +528,7 @@ namespace CSharpDapsters
 
         binding.ReaderQuotas = Quotas;
 
-        sHost.AddServiceEndpoint(typeof(IDAPInterface), binding, tcpEP);
+        sHost.AddServiceEndpoint(typeof(IDAPInterface), binding, pipeEP);
 
         if (bHttpAccess)
         {
